@@ -136,7 +136,7 @@ public class GameScene
         Set(RuntimeBuilder, "Placement", Placement, "PolygonPlacement", PolygonPlacement, "StartGameRect", StartGameRect.transform,
             "Builder", Builder, "InventoryManager", InventoryManager, "ScoreManager", ScoreManager, "FinishRect", FinishRect.transform,
             "FinishScore", finishScore, "FadingRect", FadingRect, "FadingDuration", 1f, "FadingPause", 0.5f, "ScorePreview", scorePreview,
-            "ScorePreviewStars", NewStars("Stars", scorePreview, null, null), "LabelPreview", labelPreview, "QRCodeOutput", qrOutput,
+            "ScorePreviewStars", NewStars("PreviewStars", scorePreview, null, null), "LabelPreview", labelPreview, "QRCodeOutput", qrOutput,
             "Username", username.textComponent, "Userphone", userphone.textComponent, "Parent", parent, "DestroyFX", destroyFX);
         Set(Unlocker, "Builder", Builder, "RuntimeBuilder", RuntimeBuilder, "Parent", Notice.transform, "BaseIcon", blank,
             "Icon", noticeIcon, "Label", noticeLabel, "UIScannedQR", ScannedQR);
@@ -274,6 +274,7 @@ public class GameScene
     ScoreSource NewStars(string name, Transform parent, Text points, Text time)
     {
         ScoreSource source = Ui(name, parent, typeof(ScoreSource)).GetComponent<ScoreSource>();
+        source.Identity = name;
         var stars = new Image[3];
         for (int i = 0; i < stars.Length; i++)
             stars[i] = Ui("Star", Ui("StarHolder", source.transform), typeof(Image)).GetComponent<Image>();

@@ -236,7 +236,7 @@ public static class Program
             ShowUi(t.GetChild(i), depth + 1);
     }
 
-    static string Tree(Transform t)
+    public static string Tree(Transform t)
     {
         var children = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject.activeSelf).Select(Tree).ToList();
         return children.Count == 0 ? t.name : t.name + "(" + string.Join(", ", children) + ")";

@@ -104,7 +104,6 @@ public class LanguageManager : MonoBehaviour
     public static void Add(string mark, ref string text)
     {
         _marks.Add(mark);
-        _strings.Add(text);
 
         int
             languageDataID = _instance.Language.Marks.IndexOf(mark);
@@ -117,6 +116,7 @@ public class LanguageManager : MonoBehaviour
         {
             text = "#lang=" + _instance.Language.name + ">" + mark + " does not exists.";
         }
+        _strings.Add(text);
     }
 
     public static void Add(string mark, ref Text text)

@@ -286,6 +286,7 @@ public class JobTests : GameTest
         EngineLoop.Step(Frame);
         Assert.Equal(Inventory.Alignment.Right, Scene.BuildingsInventory.InventoryAlignment);
         Assert.Equal(90f, english.eulerAngles.z);
+        Assert.Equal(90f, startGrid.GetComponentsInChildren<RotateByValue>()[0].transform.eulerAngles.z);
         Assert.Equal(0, startGrid.padding.left);
 
         Press(KeyCode.V);

@@ -79,11 +79,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
@@ -112,9 +111,7 @@ namespace UnityEngine
     {
         readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
 
-        public Material(Shader shader) { this.shader = shader; }
-
-        public Shader shader { get; private set; }
+        public Material(Shader shader) { }
 
         public void SetFloat(int nameID, float value) { _floats[nameID] = value; }
 

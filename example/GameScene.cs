@@ -56,8 +56,9 @@ public class GameScene
         RectTransform buildingButton = Ui("BuildingButton", Canvas, typeof(Button), typeof(PrefabIconTarget), typeof(ScoreTarget), typeof(LockTarget));
         buildingButton.GetComponent<PrefabIconTarget>().IconTarget = Ui("Icon", buildingButton, typeof(Image)).GetComponent<Image>();
         buildingButton.GetComponent<ScoreTarget>().ScoreSource = NewStars("Stars", buildingButton, null, null);
-        Set(buildingButton.GetComponent<LockTarget>(), "Target", NewLock(buildingButton));
-        buildingButton.GetComponent<LockTarget>().GetLockTarget().gameObject.SetActive(false);
+        RectTransform buildingLock = NewLock(buildingButton);
+        buildingLock.gameObject.SetActive(false);
+        Set(buildingButton.GetComponent<LockTarget>(), "Target", buildingLock);
         BuildingsInventory = NewInventory("BuildingsInventory", Canvas, buildingButton, 0f, out IReplace buildingsReplace);
         RectTransform partButton = Ui("PartButton", Canvas, typeof(Button), typeof(TextureTarget), typeof(LockTarget));
         Set(partButton.GetComponent<TextureTarget>(), "Target", Ui("Picture", partButton, typeof(Image)).GetComponent<Image>());
@@ -165,6 +166,14 @@ public class GameScene
             "Grid128Need1", startGrid.GetComponent<GridLayoutGroup>(), "Grid128Need2", finishGrid.GetComponent<GridLayoutGroup>());
 
         Root.SetActive(true);
+    }
+
+    /// <summary>
+    /// The active scene button with that object name, or null.
+    /// </summary>
+    public Button FindButton(string name)
+    {
+        return Array.Find(Root.GetComponentsInChildren<Button>(), b => b.name == name);
     }
 
     /// <summary>

@@ -47,7 +47,7 @@ public static class Program
         switch (words[0])
         {
             case "click":
-                Click(_scene.Root.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == words[1]), words[1]);
+                Click(_scene.FindButton(words[1]), words[1]);
                 break;
             case "building":
                 Click(_scene.InventoryManager.ButtonsLevel1[int.Parse(words[1])], "building " + words[1]);

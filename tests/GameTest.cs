@@ -34,7 +34,7 @@ public abstract class GameTest
 
     protected void Click(string name)
     {
-        Assert.True(Scene.Click(Scene.Root.GetComponentsInChildren<Button>().First(b => b.name == name)), name);
+        Assert.True(Scene.Click(Scene.FindButton(name)), name);
     }
 
     /// <summary>

@@ -170,7 +170,7 @@ public class JobTests : GameTest
     public void LanguageButtonsTranslateLabelsAndPartNames()
     {
         Click("Russian");
-        Assert.Equal("Старт", Scene.Root.GetComponentsInChildren<Button>().First(b => b.name == "Start").GetComponentsInChildren<Text>()[0].text);
+        Assert.Equal("Старт", Scene.FindButton("Start").GetComponentsInChildren<Text>()[0].text);
 
         StartRun();
         Assert.Equal("Placement(Parent(House(Фундамент)))", World);
@@ -279,7 +279,7 @@ public class JobTests : GameTest
     [Fact]
     public void OrientationChangesDockingGridsAndRotation()
     {
-        Transform english = Scene.Root.GetComponentsInChildren<Button>().First(b => b.name == "English").transform;
+        Transform english = Scene.FindButton("English").transform;
         GridLayoutGroup startGrid = Scene.StartGameRect.GetComponentsInChildren<GridLayoutGroup>()[0];
 
         Input.deviceOrientation = DeviceOrientation.Portrait;

@@ -166,6 +166,14 @@ public class GameScene
             "Grid128Need1", startGrid.GetComponent<GridLayoutGroup>(), "Grid128Need2", finishGrid.GetComponent<GridLayoutGroup>());
 
         Root.SetActive(true);
+        // The game shows the finish screen, the score preview and the hint only during or after a
+        // run, but wakes them with the scene: the preview stars need their Awake before the first
+        // building starts, and RuntimeBuilder.Start collects the finish screen's inputs. So they
+        // start open for the scene's first frame and are closed before anything is shown.
+        EngineLoop.Step(0f);
+        FinishRect.SetActive(false);
+        scorePreview.gameObject.SetActive(false);
+        labelPreview.gameObject.SetActive(false);
     }
 
     /// <summary>

@@ -129,6 +129,7 @@ public class RuleTests : GameTest
     [Fact]
     public void ScoreSourceFillClampsAndNeverLowersAStarButFillNowDoesNotClamp()
     {
+        Scene.RuntimeBuilder.ScorePreview.gameObject.SetActive(true);
         ScoreSource preview = Scene.RuntimeBuilder.ScorePreviewStars;
         Image[] stars = preview.GetComponentsInChildren<Image>();
 

@@ -142,8 +142,8 @@ public class GameScene
         Set(Unlocker, "Builder", Builder, "RuntimeBuilder", RuntimeBuilder, "Parent", Notice.transform, "BaseIcon", blank,
             "Icon", noticeIcon, "Label", noticeLabel, "UIScannedQR", ScannedQR);
 
-        start.onClick.AddListener(() => { StartGameRect.SetActive(false); FinishRect.SetActive(false); RuntimeBuilder.StartBuilding(); });
-        polygon.onClick.AddListener(() => { StartGameRect.SetActive(false); FinishRect.SetActive(false); RuntimeBuilder.StartPolygon(); });
+        start.onClick.AddListener(() => { StartGameRect.SetActive(false); RuntimeBuilder.StartBuilding(); });
+        polygon.onClick.AddListener(() => { StartGameRect.SetActive(false); RuntimeBuilder.StartPolygon(); });
         restart.onClick.AddListener(() => { FinishRect.SetActive(false); RuntimeBuilder.Restart(); });
         qr.onClick.AddListener(RuntimeBuilder.GenerateQRCode);
 

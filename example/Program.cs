@@ -22,7 +22,6 @@ public static class Program
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         _scene = new GameScene();
-        EngineLoop.Step(Frame);
         Console.WriteLine("Commands: click NAME | building I | part I J | key KEY | hold KEY[+KEY] SECONDS | mouse DX DY SECONDS");
         Console.WriteLine("          orient ORIENTATION | type FIELD TEXT | call COMPONENT METHOD ARGS... | wait SECONDS | show");
         string line;

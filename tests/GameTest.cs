@@ -7,18 +7,13 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test loads the example's scene, runs its first frame and plays it as a player would.
+/// Each test loads the example's scene (which runs its first frame) and plays it as a player would.
 /// </summary>
 public abstract class GameTest
 {
     protected const float Frame = 1f / 60f;
 
     protected readonly GameScene Scene = new GameScene();
-
-    protected GameTest()
-    {
-        EngineLoop.Step(Frame);
-    }
 
     protected static void Play(float seconds)
     {

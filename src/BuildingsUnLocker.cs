@@ -34,6 +34,8 @@ public class BuildingsUnLocker : MonoBehaviour
     [SerializeField]
     private GameObject UIScannedQR;
 
+    private Sprite _iconSprite;
+
     /// <summary>
     /// Flattens every building's codes in building order. Duplicates are kept.
     /// </summary>
@@ -101,8 +103,10 @@ public class BuildingsUnLocker : MonoBehaviour
                 Label.text = LanguageManager.GetNameOfGb(Builder.Buildings[building].Childs[child].name);
 
                 Texture2D tex = Builder.Buildings[building].SharedTextures[child];
-                // Each notice creates a new sprite over the whole texture, centred pivot.
-                Icon.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                // Each notice creates a new sprite over the whole texture, centred pivot, and destroys
+                // the previous notice's sprite.
+                if (_iconSprite) Destroy(_iconSprite);
+                Icon.sprite = _iconSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
                 Parent.gameObject.SetActive(true);
             }
@@ -195,7 +199,7 @@ public class BuildingsUnLocker : MonoBehaviour
         {
             var building = Random.Range(0, Builder.Buildings.Count - 1);
             var child = Random.Range(0, Builder.Buildings[building].Childs.Count - 1);
-            SetBuildingState(0, 1, true, true);
+            SetBuildingState(building, child, true, true);
         }
     }
 }

@@ -673,7 +673,7 @@ public class RuntimeBuilder : MonoBehaviour
     {
         // The N key completes the current building. This is valid only while a building is in
         // progress, when _currentBuilding is not -1.
-        if (Input.GetKeyDown(KeyCode.N))
+        if (Input.GetKeyDown(KeyCode.N) && _currentBuilding != -1)
         {
             for (int i = 0; i < _building[_currentBuilding].Childs.Count; i++)
                 _building[_currentBuilding].Actives[i] = true;

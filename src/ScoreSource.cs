@@ -150,9 +150,9 @@ public class ScoreSource : MonoBehaviour
 	public void FillNow(float percent, int score, float time)
 	{
 		_score += score;
-		if (ScoreAmountLabel) ScoreAmountLabel.text = _score.ToString();
+		if (ScoreAmountLabel) ScoreAmountLabel.text = ScoreAmountPreffix + _score.ToString();
 		_time += time;
-		if (ScoreTimeLabel) ScoreTimeLabel.text = HumanizeTimeLapse(_time);
+		if (ScoreTimeLabel) ScoreTimeLabel.text = ScoreTimePreffix + HumanizeTimeLapse(_time);
 		_percent += percent;
 		// Example: 3 targets at 50 percent give 1.5, so fills are 1, 0.5, 0.
 		float total = ((float)ScoreTargets.Length * _percent / 100.0f);

@@ -9,11 +9,15 @@ public class TextureTarget : MonoBehaviour
 	[SerializeField]
 	Image Target;
 
+	Sprite _sprite;
+
 	/// <summary>
-	/// Builds a new sprite on each call covering the whole texture with a centred pivot.
+	/// Builds a new sprite on each call covering the whole texture with a centred pivot, and
+	/// destroys the one the previous call built.
 	/// </summary>
 	public void SetTexture(Texture2D texture)
 	{
-		Target.sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), halfOne);
+		if (_sprite) Destroy(_sprite);
+		Target.sprite = _sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), halfOne);
 	}
 }

@@ -160,8 +160,11 @@ public class JobTests : GameTest
         Assert.Equal(1, Scene.Unlocker.GetBuildingState("house-walls"));
         Assert.Equal(0, Scene.Unlocker.GetBuildingState(0, 1));
 
+        Scene.Notice.SetActive(false);
         Press(KeyCode.U);
-        Assert.Equal(1, Scene.Unlocker.GetBuildingState(0, 1));
+        Assert.True(Scene.Notice.activeSelf);
+        int part = Scene.Builder.Buildings[0].SharedTextures.IndexOf(Scene.Notice.GetComponentsInChildren<Image>()[0].sprite.texture);
+        Assert.Equal(1, Scene.Unlocker.GetBuildingState(0, part));
         Scene.Unlocker.QRCodeAlreadyScanned();
         Assert.True(Scene.ScannedQR.activeSelf);
     }

@@ -25,8 +25,8 @@ public class Controller : MonoBehaviour
     private void Update()
     {
         // Horizontal input moves along local x and Vertical along local z.
-        float forward = Input.GetAxis("Horizontal") * MovementSpeed;
-        float side = Input.GetAxis("Vertical") * MovementSpeed;
+        float side = Input.GetAxis("Horizontal") * MovementSpeed;
+        float forward = Input.GetAxis("Vertical") * MovementSpeed;
 
         // Movement applies only while one of W, A, S or D is held, and holding Shift multiplies it
         // by MovementSpeedRate.
@@ -38,7 +38,7 @@ public class Controller : MonoBehaviour
                 side *= MovementSpeedRate;
             }
 
-            transform.Translate(forward, 0f, side);
+            transform.Translate(side, 0f, forward);
         }
 
         // While the right mouse button is held, mouse movement turns the object. Mouse Y is

@@ -24,16 +24,16 @@ public class IReplace : MonoBehaviour
             index = index + transform.GetSiblingIndex();
 
             RectTransform[]
-                _RT_Array = new RectTransform[count];
+                clones = new RectTransform[count];
 
             for (int i = 0; i < count; i++)
             {
-                _RT_Array[i] = Instantiate(Original, parent);
-                _RT_Array[i].SetSiblingIndex(index + (i + 1));
-                _RT_Array[i].name = "IReplace: " + i;
+                clones[i] = Instantiate(Original, parent);
+                clones[i].SetSiblingIndex(index + (i + 1));
+                clones[i].name = "IReplace: " + i;
                 // Clones are activated because Original may be kept inactive as a template, and
                 // UpdateContentLayout skips inactive children.
-                _RT_Array[i].gameObject.SetActive(true);
+                clones[i].gameObject.SetActive(true);
             }
 
             Inventory.UpdateContentLayout();
@@ -41,7 +41,7 @@ public class IReplace : MonoBehaviour
             // The clones are returned even when this holder is destroyed.
             if (SelfDestruction) Destroy(gameObject);
             
-            return _RT_Array;
+            return clones;
         }
 
         // Returns null when Original is unset or count is zero or negative.

@@ -534,9 +534,9 @@ public class RuntimeBuilder : MonoBehaviour
             {
                 // Copies the loop indices so each listener keeps its own building and part index
                 // instead of the final loop value.
-                int ii = i;
+                int building = i;
                 _buttons1[i] = InventoryManager.AddButtonLevel1(i + 1);
-                _buttons1[i].onClick.AddListener(() => OnPointerClick(ii));
+                _buttons1[i].onClick.AddListener(() => OnPointerClick(building));
                 _buttons1[i].GetComponent<PrefabIconTarget>().IconTarget.sprite = Builder.Buildings[i].Prefab.GetComponent<PrefabIcon>().Icon;
 
                 _scores[i] = _buttons1[i].GetComponent<ScoreTarget>();
@@ -547,10 +547,10 @@ public class RuntimeBuilder : MonoBehaviour
                 _locksChilds[i] = new RectTransform[Builder.Buildings[i].Childs.Count];
                 for (int j = 0; j != Builder.Buildings[i].Childs.Count; j++)
                 {
-                    int nn = j;
+                    int child = j;
                     _buttons2[i][j] = InventoryManager.AddButtonLevel2(j + 1, i);
                     _buttons2[i][j].GetComponent<TextureTarget>().SetTexture(Builder.Buildings[i].SharedTextures[j]);
-                    _buttons2[i][j].onClick.AddListener(() => OnClick(ii, nn));
+                    _buttons2[i][j].onClick.AddListener(() => OnClick(building, child));
 
                     _locksChilds[i][j] = _buttons2[i][j].GetComponent<LockTarget>().GetLockTarget();
 
@@ -617,9 +617,9 @@ public class RuntimeBuilder : MonoBehaviour
             _redirectBuildingsCached = new List<GameObject>();
             for (int i = 0; i != Builder.Buildings.Count; i++)
             {
-                int ii = i;
+                int building = i;
                 _buttons1[i] = InventoryManager.AddButtonLevel1(i + 1);
-                _buttons1[i].onClick.AddListener(() => OnPointerClick(ii));
+                _buttons1[i].onClick.AddListener(() => OnPointerClick(building));
                 _buttons1[i].GetComponent<PrefabIconTarget>().IconTarget.sprite = Builder.Buildings[i].Prefab.GetComponent<PrefabIcon>().Icon;
 
                 _scores[i] = _buttons1[i].GetComponent<ScoreTarget>();
@@ -630,10 +630,10 @@ public class RuntimeBuilder : MonoBehaviour
                 _locksChilds[i] = new RectTransform[Builder.Buildings[i].Childs.Count];
                 for (int j = 0; j != Builder.Buildings[i].Childs.Count; j++)
                 {
-                    int nn = j;
+                    int child = j;
                     _buttons2[i][j] = InventoryManager.AddButtonLevel2(j + 1, i);
                     _buttons2[i][j].GetComponent<TextureTarget>().SetTexture(Builder.Buildings[i].SharedTextures[j]);
-                    _buttons2[i][j].onClick.AddListener(() => OnClick(ii, nn));
+                    _buttons2[i][j].onClick.AddListener(() => OnClick(building, child));
 
                     _locksChilds[i][j] = _buttons2[i][j].GetComponent<LockTarget>().GetLockTarget();
 

@@ -13,14 +13,14 @@ public class RotateFirstChildsByValue : MonoBehaviour
 		rectTransform = Parent.GetComponent<RectTransform>();
 	}
 
-	bool b = false;
+	bool padded = false;
 	/// <summary>
 	/// Each call flips the parent's left padding between 128 and 0, so calls are expected to
 	/// alternate with orientation changes.
 	/// </summary>
 	public void SetZ(float z)
 	{
-		Parent.padding.left = b ? 0 : 128;
+		Parent.padding.left = padded ? 0 : 128;
 		RectTransform[] rectTransforms = rectTransform.GetComponentsInChildren<RectTransform>(true);
 		for (int i = 0; i < rectTransforms.Length; i++)
 		{
@@ -30,6 +30,6 @@ public class RotateFirstChildsByValue : MonoBehaviour
 			if (rt != rectTransform && rt.parent == rectTransform)
 				rt.eulerAngles = new Vector3(rt.eulerAngles.x, rt.eulerAngles.y, z);
 		}
-		b = !b;
+		padded = !padded;
 	}
 }

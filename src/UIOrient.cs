@@ -18,9 +18,9 @@ public class UIOrient : MonoBehaviour
 	/// </summary>
 	private DeviceOrientation _lastDeviceOrientation;
 
-	private void SetGrids128Need(bool b)
+	private void SetGrids128Need(bool need)
 	{
-		if (b)
+		if (need)
 		{
 			Grid128Need1.padding.left = 128;
 			Grid128Need2.padding.left = 128;

@@ -172,8 +172,8 @@ public class Inventory : MonoBehaviour
     /// </summary>
     static void SetStretchedRectBounds(ref RectTransform rectTransform, Vector2 position, Vector2 size)
     {
-        rectTransform.offsetMin = new Vector2(position.x, position.y);
-        rectTransform.offsetMax = new Vector2(size.x, size.y);
+        rectTransform.offsetMin = position;
+        rectTransform.offsetMax = size;
     }
 
 
@@ -198,7 +198,7 @@ public class Inventory : MonoBehaviour
                 {
                     if (child.gameObject.activeSelf)
                     {
-                        items.Add(ContentTransform.GetChild(i) as RectTransform);
+                        items.Add(child);
                     }
                 }
             }

@@ -141,10 +141,9 @@ public class RuntimeBuilder : MonoBehaviour
         Texture2D qr = QuickResponseCode.WriteQRCode(Username.text + ", " + Userphone.text + ": " + _totalScore + ", " + HumanizeTimeLapse(_totalTime));
         QRCodeOutput.sprite = Sprite.Create(qr, new Rect(0f, 0f, qr.width, qr.height), Vector2.one * 0.5f);
 
-        var inputs = _usermenuInputs;
-        for (int i = 0; i < inputs.Length; i++)
+        for (int i = 0; i < _usermenuInputs.Length; i++)
         {
-            inputs[i].interactable = false;
+            _usermenuInputs[i].interactable = false;
         }
     }
 
@@ -326,11 +325,11 @@ public class RuntimeBuilder : MonoBehaviour
                 currentLength += 1;
         _finishDateTime = DateTime.Now;
         TimeSpan difference = _finishDateTime.Subtract(_startDateTime);
-        _time += float.Parse(difference.TotalSeconds.ToString());
+        _time += (float)difference.TotalSeconds;
         _totalTime += _time;
         // Score is proportional to parts placed. For example, ScoreValue 100, 10 parts and 8
         // placed gives 80.
-        float score = (float)_building[building].ScoreValue / (float)_building[building].Childs.Count * currentLength;
+        float score = (float)_building[building].ScoreValue / _building[building].Childs.Count * currentLength;
         float seconds = _building[building].ScoreTime;
         // Past ScoreTime the score drops linearly and reaches 0 after another ScoreTime. With
         // ScoreTime 60 and 75 s taken, 80 - 15*(80/60) = 60, which is 75%.

@@ -119,7 +119,7 @@ public class ScoreSource : MonoBehaviour
 		int index = 0;
 		float scoreElapsed = 0.0f;
 		float scoreDuration = FillDuration / ScoreTargets.Length;
-		float total = ((float)ScoreTargets.Length * _percent / 100.0f);
+		float total = ScoreTargets.Length * _percent / 100.0f;
 		if (total > 0.0f)
 			StartCoroutine(StartScaling(index));
 		while (index < ScoreTargets.Length)
@@ -155,7 +155,7 @@ public class ScoreSource : MonoBehaviour
 		if (ScoreTimeLabel) ScoreTimeLabel.text = ScoreTimePreffix + HumanizeTimeLapse(_time);
 		_percent += percent;
 		// Example: 3 targets at 50 percent give 1.5, so fills are 1, 0.5, 0.
-		float total = ((float)ScoreTargets.Length * _percent / 100.0f);
+		float total = ScoreTargets.Length * _percent / 100.0f;
 		for (int i = 0; i < ScoreTargets.Length; i++)
 		{
 			ScoreTargets[i].fillAmount = total;

@@ -264,25 +264,25 @@ public class ScoreSource : MonoBehaviour
 			{
 				ScoreTargets[i].type = Image.Type.Filled;
 				ScoreTargets[i].fillMethod = Image.FillMethod.Vertical;
-				ScoreTargets[i].fillOrigin = 1; //TOP
+				ScoreTargets[i].fillOrigin = (int)Image.OriginVertical.Top;
 			}
 			else if (ScoreFillDirection == FillDirection.DownToUp)
 			{
 				ScoreTargets[i].type = Image.Type.Filled;
 				ScoreTargets[i].fillMethod = Image.FillMethod.Vertical;
-				ScoreTargets[i].fillOrigin = 0; //BOTTOM
+				ScoreTargets[i].fillOrigin = (int)Image.OriginVertical.Bottom;
 			}
 			else if (ScoreFillDirection == FillDirection.RightToLeft)
 			{
 				ScoreTargets[i].type = Image.Type.Filled;
 				ScoreTargets[i].fillMethod = Image.FillMethod.Horizontal;
-				ScoreTargets[i].fillOrigin = 1; //RIGHT
+				ScoreTargets[i].fillOrigin = (int)Image.OriginHorizontal.Right;
 			}
 			else if (ScoreFillDirection == FillDirection.LeftToRight)
 			{
 				ScoreTargets[i].type = Image.Type.Filled;
 				ScoreTargets[i].fillMethod = Image.FillMethod.Horizontal;
-				ScoreTargets[i].fillOrigin = 0; //LEFT
+				ScoreTargets[i].fillOrigin = (int)Image.OriginHorizontal.Left;
 			}
 		}
 		Reset();

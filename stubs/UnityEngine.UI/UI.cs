@@ -42,6 +42,10 @@ namespace UnityEngine.UI
 
         public enum FillMethod { Horizontal, Vertical }
 
+        public enum OriginHorizontal { Left, Right }
+
+        public enum OriginVertical { Bottom, Top }
+
         public Sprite sprite;
         public Type type;
         public FillMethod fillMethod;

@@ -44,14 +44,13 @@ public class Inventory : MonoBehaviour
     public int CurrentInventoryAlignmentData;
 
     /// <summary>
-    /// Anchor and pivot presets; halfUp is (0, 0.5), the middle of the left edge, and halfToUp is
-    /// (0.5, 1), the middle of the top edge.
+    /// Anchor and pivot presets, named by the point of the rect they mark.
     /// </summary>
     private static Vector2
-        halfUp = new Vector2(0.0f, 0.5f),
-        halfToUp = new Vector2(0.5f, 1.0f),
-        halfRight = new Vector2(0.5f, 0.0f),
-        halfToRight = new Vector2(1.0f, 0.5f),
+        middleLeft = new Vector2(0.0f, 0.5f),
+        upperCenter = new Vector2(0.5f, 1.0f),
+        lowerCenter = new Vector2(0.5f, 0.0f),
+        middleRight = new Vector2(1.0f, 0.5f),
         halfOne = new Vector2(0.5f, 0.5f);
 
 
@@ -272,7 +271,7 @@ public class Inventory : MonoBehaviour
 
                 // Stretches the content vertically, pinned to the left edge, and sets its width to
                 // maxXPos.
-                SetRectAnchor(ref ContentTransform, Vector2.zero, Vector2.up, halfUp);
+                SetRectAnchor(ref ContentTransform, Vector2.zero, Vector2.up, middleLeft);
                 SetStretchedRectBounds(ref ContentTransform, Vector2.zero, new Vector2(maxXPos, 0.0f));
             }
             else
@@ -326,7 +325,7 @@ public class Inventory : MonoBehaviour
                 maxYPos = Mathf.Max(ViewportTransform.rect.height + 0.1f, maxYPos);
                 // Stretches the content horizontally, pinned to the top, then resets the vertical
                 // position so the list starts at its top.
-                SetRectAnchor(ref ContentTransform, Vector2.up, Vector2.one, halfToUp);
+                SetRectAnchor(ref ContentTransform, Vector2.up, Vector2.one, upperCenter);
                 SetStretchedRectBounds(ref ContentTransform, Vector2.zero, new Vector2(0.0f, maxYPos));
                 ContentTransform.anchoredPosition = new Vector2(ContentTransform.anchoredPosition.x, 0.0f);
             }
@@ -355,7 +354,7 @@ public class Inventory : MonoBehaviour
                         SetStretchedRectBounds(ref InventoryTransform, InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.position,
                             -InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.size);
 
-                        SetRectAnchor(ref ScrollRectTransform, Vector2.up, Vector2.one, halfRight);
+                        SetRectAnchor(ref ScrollRectTransform, Vector2.up, Vector2.one, lowerCenter);
                         // For Top and Right the offset moves the scroll rect outward; Bottom and
                         // Left negate it so a positive value keeps the same meaning on the
                         // opposite side.
@@ -373,7 +372,7 @@ public class Inventory : MonoBehaviour
                         SetStretchedRectBounds(ref InventoryTransform, InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.position,
                             -InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.size);
 
-                        SetRectAnchor(ref ScrollRectTransform, Vector2.zero, Vector2.right, halfToUp);
+                        SetRectAnchor(ref ScrollRectTransform, Vector2.zero, Vector2.right, upperCenter);
                         SetRectBounds(ref ScrollRectTransform, new Vector2(0.0f, -InventoryAlignmentData[CurrentInventoryAlignmentData].Offset),
                             new Vector2(0.0f, InventoryAlignmentData[CurrentInventoryAlignmentData].Size));
 
@@ -388,7 +387,7 @@ public class Inventory : MonoBehaviour
                         SetStretchedRectBounds(ref InventoryTransform, InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.position,
                             -InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.size);
 
-                        SetRectAnchor(ref ScrollRectTransform, Vector2.right, Vector2.one, halfUp);
+                        SetRectAnchor(ref ScrollRectTransform, Vector2.right, Vector2.one, middleLeft);
                         SetRectBounds(ref ScrollRectTransform, new Vector2(InventoryAlignmentData[CurrentInventoryAlignmentData].Offset, 0.0f),
                             new Vector2(InventoryAlignmentData[CurrentInventoryAlignmentData].Size, 0.0f));
 
@@ -403,7 +402,7 @@ public class Inventory : MonoBehaviour
                         SetStretchedRectBounds(ref InventoryTransform, InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.position,
                             -InventoryAlignmentData[CurrentInventoryAlignmentData].Bounds.size);
 
-                        SetRectAnchor(ref ScrollRectTransform, Vector2.zero, Vector2.up, halfToRight);
+                        SetRectAnchor(ref ScrollRectTransform, Vector2.zero, Vector2.up, middleRight);
                         SetRectBounds(ref ScrollRectTransform, new Vector2(-InventoryAlignmentData[CurrentInventoryAlignmentData].Offset,0.0f),
                             new Vector2(InventoryAlignmentData[CurrentInventoryAlignmentData].Size, 0.0f));
 
@@ -442,7 +441,7 @@ public class Inventory : MonoBehaviour
             {
                 case VerticalScrollbarAlignment.Right:
                     {
-                        SetRectAnchor(ref VerticalScrollbarTransform, Vector2.right, Vector2.one, halfUp);
+                        SetRectAnchor(ref VerticalScrollbarTransform, Vector2.right, Vector2.one, middleLeft);
                         SetRectBounds(ref VerticalScrollbarTransform, new Vector2(InventoryAlignmentData[CurrentInventoryAlignmentData].VScrollOffset, 0.0f),
                             new Vector2(InventoryAlignmentData[CurrentInventoryAlignmentData].VScrollSize, 0.0f));
 
@@ -454,7 +453,7 @@ public class Inventory : MonoBehaviour
 
                 case VerticalScrollbarAlignment.Left:
                     {
-                        SetRectAnchor(ref VerticalScrollbarTransform, Vector2.zero, Vector2.up, halfToRight);
+                        SetRectAnchor(ref VerticalScrollbarTransform, Vector2.zero, Vector2.up, middleRight);
                         // The offset is negated so that a positive VScrollOffset pushes the bar
                         // away from the panel on the left, as it does on the right.
                         SetRectBounds(ref VerticalScrollbarTransform, -new Vector2(InventoryAlignmentData[CurrentInventoryAlignmentData].VScrollOffset, 0.0f),
@@ -487,7 +486,7 @@ public class Inventory : MonoBehaviour
             {
                 case HorizontalScrollbarAlignment.Top:
                     {
-                        SetRectAnchor(ref HorizontalScrollbarTransform, Vector2.up, Vector2.one, halfRight);
+                        SetRectAnchor(ref HorizontalScrollbarTransform, Vector2.up, Vector2.one, lowerCenter);
                         SetRectBounds(ref HorizontalScrollbarTransform, new Vector2(0.0f, InventoryAlignmentData[CurrentInventoryAlignmentData].HScrollOffset),
                             new Vector2(0.0f, InventoryAlignmentData[CurrentInventoryAlignmentData].HScrollSize));
 
@@ -499,7 +498,7 @@ public class Inventory : MonoBehaviour
 
                 case HorizontalScrollbarAlignment.Bottom:
                     {
-                        SetRectAnchor(ref HorizontalScrollbarTransform, Vector2.zero, Vector2.right, halfToUp);
+                        SetRectAnchor(ref HorizontalScrollbarTransform, Vector2.zero, Vector2.right, upperCenter);
                         SetRectBounds(ref HorizontalScrollbarTransform, -new Vector2(0.0f, InventoryAlignmentData[CurrentInventoryAlignmentData].HScrollOffset),
                             new Vector2(0.0f, InventoryAlignmentData[CurrentInventoryAlignmentData].HScrollSize));
                         

@@ -63,7 +63,7 @@ public class InventoryManager : MonoBehaviour
 
     public void HideButtonsLevel2(int index)
     {
-        for (int i = ButtonsLevel2[index].Count, j = 0; j != i; j++)
+        for (int count = ButtonsLevel2[index].Count, j = 0; j != count; j++)
             ButtonsLevel2[index][j].gameObject.SetActive(false);
         InventoryLevel2.SetInventoryAlignment(0);
     }
@@ -76,7 +76,7 @@ public class InventoryManager : MonoBehaviour
         if (_lastShowedButtonsLevel2 != -1)
             HideButtonsLevel2(_lastShowedButtonsLevel2);
         _lastShowedButtonsLevel2 = index;
-        for (int i = ButtonsLevel2[index].Count, j = 0; j != i; j++)
+        for (int count = ButtonsLevel2[index].Count, j = 0; j != count; j++)
             ButtonsLevel2[index][j].gameObject.SetActive(true);
         InventoryLevel2.SetInventoryAlignment(InventoryLevel1.CurrentInventoryAlignmentData);
     }
